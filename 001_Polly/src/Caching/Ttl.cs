@@ -8,6 +8,16 @@ namespace Polly.Caching
     public partial struct Ttl
     {
         /// <summary>
+        /// The timespan for which this cache-item remains valid.
+        /// </summary>
+        public TimeSpan Timespan;
+
+        /// <summary>
+        /// Whether <see cref="Timespan"/> is to be treated as a sliding expiration rather than a fixed one.
+        /// </summary>
+        public bool SlidingExpiration;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="Ttl" /> struct.
         /// </summary>
         /// <param name="timeSpan">The time span.</param>
