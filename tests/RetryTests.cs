@@ -28,13 +28,6 @@ namespace Polly.Tests
         }
 
         [Fact]
-        public void RetryForever_UnhandledExceptionPropagatesOnFirstTry()
-        {
-            var policy = Policy.Handle<TimeoutException>().RetryForever(Pause, CancellationToken.None);
-            Assert.Throws<InvalidOperationException>(() => policy.Execute(ct => ++_tries == 1 ? throw new InvalidOperationException() : _tries, CancellationToken.None));
-        }
-
-        [Fact]
         public void RetryForever_CancellingTokenEndsExecution()
         {
             using var cts = new CancellationTokenSource();
@@ -94,6 +87,7 @@ namespace Polly.Tests
             var nested = new Exception("outer", new Exception("middle", new TimeoutException()));
             Assert.Equal(2, policy.Execute(ct => ++_tries == 1 ? throw nested : _tries, CancellationToken.None));
 
+            // An exception no predicate accepts propagates on the first try.
             _tries = 0;
             var plain = new Exception("outer", new InvalidOperationException());
             Assert.Same(plain, Assert.Throws<Exception>(() => policy.Execute(ct => ++_tries == 1 ? throw plain : _tries, CancellationToken.None)));

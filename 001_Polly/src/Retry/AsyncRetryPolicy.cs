@@ -7,7 +7,7 @@ namespace Polly.Retry
     /// <summary>
     /// A policy that can be used to retry asynchronous actions.
     /// </summary>
-    public class AsyncRetryPolicy : AsyncPolicy, IRetryPolicy
+    public class AsyncRetryPolicy : AsyncPolicy
     {
         private readonly PolicyBuilder _policyBuilder;
         private readonly Func<Exception, Task> _onRetryAsync;
