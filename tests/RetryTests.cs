@@ -36,7 +36,7 @@ namespace Polly.Tests
             {
                 cts.Cancel();
                 return ++_tries == 1 ? throw new TimeoutException() : _tries;
-            }, cts.Token));
+            }, CancellationToken.None));
             Assert.Equal(1, _tries);
         }
 
@@ -67,7 +67,7 @@ namespace Polly.Tests
         }
 
         [Fact]
-        public async Task RetryForeverAsyncWithCallback_RunsOnRetryOncePerRetryUnlessCancelled()
+        public async Task RetryForeverAsyncWithCallback_RunsOnRetryOncePerRetryUntilCancelled()
         {
             var retries = 0;
             var policy = Policy.Handle<TimeoutException>().RetryForeverAsync(() => retries++, TimeSpan.Zero, CancellationToken.None);
@@ -76,8 +76,8 @@ namespace Polly.Tests
 
             _tries = 0;
             var cancelled = Policy.Handle<TimeoutException>().RetryForeverAsync(() => retries++, Pause, new CancellationToken(true));
-            Assert.Equal(3, await cancelled.ExecuteAsync(FailTwiceAsync, CancellationToken.None));
-            Assert.Equal(2, retries);
+            await Assert.ThrowsAsync<TaskCanceledException>(() => cancelled.ExecuteAsync(FailTwiceAsync, CancellationToken.None));
+            Assert.Equal((1, 2), (_tries, retries));
         }
 
         [Fact]

@@ -47,9 +47,10 @@ namespace Polly
             // The wait runs synchronously on the retrying thread before the next attempt.
             return RetrySyntax.RetryForever(policyBuilder, ex =>
             {
-                // WaitOne returns early once the token is cancelled, so cancelling only cuts the
-                // pause short; retrying itself does not stop here.
+                // WaitOne returns early once the token is cancelled; the cancellation then throws
+                // OperationCanceledException, so retrying stops here.
                 token.WaitHandle.WaitOne(sleepDuration);
+                token.ThrowIfCancellationRequested();
             });
         }
 
@@ -77,13 +78,12 @@ namespace Polly
         /// <returns></returns>
         public static AsyncPolicy RetryForeverAsync(this PolicyBuilder policyBuilder, Action onRetry, TimeSpan sleepDuration, CancellationToken token)
         {
-            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, new Action<Exception>(ex =>
+            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, new Func<Exception, Task>(async ex =>
             {
-                // Blocks the calling thread for the pause even on the async path; cancellation
-                // ends the block early.
-                token.WaitHandle.WaitOne(sleepDuration);
-                // After a cancelled wait the callback is skipped, but the retry attempt still
-                // follows.
+                // Awaits the pause without blocking a thread; cancellation ends it with
+                // TaskCanceledException, so neither the callback nor another attempt follows.
+                await Task.Delay(sleepDuration, token);
+                // Skips the callback if the token is cancelled just as the pause ends.
                 if (!token.IsCancellationRequested)
                 {
                     onRetry();
