@@ -46,6 +46,23 @@ namespace Polly.Tests
         }
 
         [Fact]
+        public async Task ExecuteWrappedAsync_InnerExecutionGetsTheOuterPolicysToken()
+        {
+            var outer = new OwnTokenPolicy();
+            Assert.True(await outer.ExecuteWrappedAsync((int p, CancellationToken ct) => Task.FromResult(ct == outer.Source.Token), _asyncPolicy, 1, CancellationToken.None));
+        }
+
+        /// <summary>
+        /// Runs the action under a token of its own, as a timeout policy does.
+        /// </summary>
+        private class OwnTokenPolicy : AsyncPolicy
+        {
+            internal readonly CancellationTokenSource Source = new CancellationTokenSource();
+
+            protected override Task<TResult> ImplementationAsync<TResult>(Func<CancellationToken, Task<TResult>> action, CancellationToken cancellationToken) => action(Source.Token);
+        }
+
+        [Fact]
         public async Task NullArgumentsThrowArgumentNullException()
         {
             Assert.Throws<ArgumentNullException>("policy", () => PolicyExtensions.Execute<int>(null, (p, ct) => { }, 1, CancellationToken.None));

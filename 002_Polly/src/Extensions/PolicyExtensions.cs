@@ -126,9 +126,9 @@ namespace Polly.Extensions
                 throw new ArgumentNullException(nameof(action));
             }
             // The outer policy guards the whole inner execution, so each outer retry runs the
-            // wrapped policy again from the start. The token the outer policy passes is ignored;
-            // the inner execution uses the caller's cancellationToken.
-            return policy.ExecuteAsync(ct => ExecuteWrappedPolicyImpl((action, wrappedPolicy, param, cancellationToken)), cancellationToken);
+            // wrapped policy again from the start. The token the outer policy passes is handed to
+            // the inner execution, so the outer policy can cancel it.
+            return policy.ExecuteAsync(ct => ExecuteWrappedPolicyImpl((action, wrappedPolicy, param, ct)), cancellationToken);
         }
 
         /// <summary>
