@@ -19,20 +19,5 @@ namespace Polly
         {
             return new AsyncRetryPolicy(policyBuilder, onRetryAsync);
         }
-
-        /// <summary>
-        /// Builds an <see cref="AsyncRetryPolicy"/> that will retry forever, calling <paramref name="onRetry"/> on each retry with the handled exception.
-        /// </summary>
-        /// <param name="policyBuilder">The policy builder.</param>
-        /// <param name="onRetry">The action to call on each retry.</param>
-        /// <returns>The policy instance.</returns>
-        public static AsyncRetryPolicy RetryForeverAsync(this PolicyBuilder policyBuilder, Action<Exception> onRetry)
-        {
-            return RetryForeverAsync(policyBuilder, exception =>
-            {
-                onRetry(exception);
-                return Task.CompletedTask;
-            });
-        }
     }
 }
