@@ -65,7 +65,7 @@ namespace Polly
         {
             // Task.Delay with a cancelled token throws TaskCanceledException from the retry
             // callback instead of returning quietly as the synchronous wait does.
-            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, new Func<Exception, Task>(ex => Task.Delay(sleepDuration, token)));
+            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, ex => Task.Delay(sleepDuration, token));
         }
 
         /// <summary>
@@ -78,7 +78,7 @@ namespace Polly
         /// <returns></returns>
         public static AsyncPolicy RetryForeverAsync(this PolicyBuilder policyBuilder, Action onRetry, TimeSpan sleepDuration, CancellationToken token)
         {
-            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, new Func<Exception, Task>(async ex =>
+            return AsyncRetrySyntax.RetryForeverAsync(policyBuilder, async ex =>
             {
                 // Awaits the pause without blocking a thread; cancellation ends it with
                 // TaskCanceledException, so neither the callback nor another attempt follows.
@@ -88,7 +88,7 @@ namespace Polly
                 {
                     onRetry();
                 }
-            }));
+            });
         }
     }
 }
